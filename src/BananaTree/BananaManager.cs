@@ -1,0 +1,39 @@
+using Normal.Examples.Cube_Player.Scripts;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace BananaTree {
+    /// <summary>
+    /// Sets cursor 1 over the bananas. FindObjectOfType returns one BananaTreeManager in the scene,
+    /// not necessarily this tree's.
+    /// </summary>
+    public class BananaManager : MonoBehaviour {
+        BananaTreeManager bananaTreeManager;
+
+        private void Awake() {
+            bananaTreeManager = FindObjectOfType<BananaTreeManager>();
+        }
+
+        private void OnMouseEnter() {
+            if (!EventSystem.current.IsPointerOverGameObject())
+                CursorManager.Instance.SetCursorType(1);
+        }
+        /// <summary>
+        /// Runs every frame while hovering, so depletion resets the cursor without leaving and
+        /// re-entering.
+        /// </summary>
+        private void OnMouseOver() {
+            if (bananaTreeManager.bananaCount <= 0) {
+                CursorManager.Instance.SetCursorType(0);
+            }
+
+            if (bananaTreeManager.bananaCount <= 0 && bananaTreeManager.woodCount <= 0) {
+                CursorManager.Instance.SetCursorType(0);
+            }
+        }
+        private void OnMouseExit() {
+            CursorManager.Instance.SetCursorType(0);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using Normal.Examples.Cube_Player.Scripts;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace BananaTree {
+    /// <summary>
+    /// Wood cursor for silver trees. Reads whichever SilverBananaTreeManager FindObjectOfType
+    /// returns first.
+    /// </summary>
+    public class SilverTreeWoodManager : MonoBehaviour {
+        SilverBananaTreeManager bananaTreeManager;
+
+        private void Awake() {
+            bananaTreeManager = FindObjectOfType<SilverBananaTreeManager>();
+        }
+
+        /// <summary>
+        /// Depleted wood sets the default cursor and returns before the UI check. Otherwise cursor
+        /// 2 is set only when the pointer is not over UI.
+        /// </summary>
+        private void OnMouseEnter() {
+
+            if (bananaTreeManager.woodCount <= 0) {
+                CursorManager.Instance.SetCursorType(0);
+                return;
+            }
+
+            if (!EventSystem.current.IsPointerOverGameObject())
+                CursorManager.Instance.SetCursorType(2);
+        }
+        /// <summary>
+        /// Runs every frame while hovering, so the cursor resets as soon as the wood is used up.
+        /// </summary>
+        private void OnMouseOver() {
+            if (bananaTreeManager.woodCount <= 0) {
+                CursorManager.Instance.SetCursorType(0);
+            }
+            if (bananaTreeManager.bananaCount <= 0 && bananaTreeManager.woodCount <= 0) {
+                CursorManager.Instance.SetCursorType(0);
+            }
+        }
+        private void OnMouseExit() {
+            CursorManager.Instance.SetCursorType(0);
+        }
+    }
+}

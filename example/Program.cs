@@ -16,6 +16,7 @@ namespace Example
             Prefabs.Register();
             Scenes.Register();
             SceneManager.LoadScene(0);
+            Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
         }
 
         public static void Main()

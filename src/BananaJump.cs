@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Normal.Realtime.Examples;
 using Normal.Examples.Cube_Player.Scripts;
 
 public class BananaJump : MonoBehaviour

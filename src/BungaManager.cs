@@ -22,6 +22,8 @@ public class BungaManager : MonoBehaviour
 
     private void OnMouseDown()
     {
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
+            monkeyPlayerManager.CreateMonkeyFromOutside(1, hit.point, GetComponentInParent<Normal.Realtime.RealtimeView>().ownerIDSelf);
     }
 
     void OnMouseEnter()

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.AI;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using Normal.Realtime;
 using Units;
@@ -297,22 +296,22 @@ namespace Normal.Examples.Cube_Player.Scripts
             // current cursor.
             if (!EventSystem.current.IsPointerOverGameObject())
             {
-                CursorManager.Instance.SetCursorType(CursorManager.Cursor_Type.Attack);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.ATTACK);
 
             }
         }
 
         private void OnMouseOver()
         {
-            if(System.ReferenceEquals(gameObject, null))
+            if(ReferenceEquals(gameObject, null))
             {
-                CursorManager.Instance.SetCursorType(CursorManager.Cursor_Type.Default);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
         }
 
         private void OnMouseExit()
         {
-            CursorManager.Instance.SetCursorType(CursorManager.Cursor_Type.Default);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
         }
     }
 }

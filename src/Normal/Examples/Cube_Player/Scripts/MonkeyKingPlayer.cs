@@ -1,9 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Rendering;
 using Normal.Realtime;
-using Units.UnitStatTypes;
+using static Units.UnitStatTypes;
 using BananaTree;
 using Monkey;
 using StoneM;

@@ -1,7 +1,6 @@
 using UnityEngine;
-using Units.UnitStatTypes;
+using static Units.UnitStatTypes;
 using Units;
-using Game;
 using Normal.Realtime;
 
 

@@ -841,7 +841,7 @@ namespace Normal.Examples.Cube_Player.Scripts
             if (CheckOwnership()) 
                 return;
             
-            CursorManager.Instance.SetCursorType(CursorManager.CursorType.Use);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.ATTACK);
         }
 
         void OnMouseOver() 
@@ -850,7 +850,7 @@ namespace Normal.Examples.Cube_Player.Scripts
                 return;
 
             if(this.gameObject == null) 
-                CursorManager.Instance.SetCursorType(CursorManager.CursorType.Basic);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
 
         }
 
@@ -858,7 +858,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         {
             if (CheckOwnership()) 
                 return;
-            CursorManager.Instance.SetCursorType(CursorManager.CursorType.Basic);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
         }
 
         public void TakeDamage(int damage) 

@@ -6,7 +6,6 @@ using UnityEngine.AI;
 using TMPro;
 using UnityEngine.EventSystems;
 using InputManager;
-using Data.Building_Data_Scripts;
 using Lobby;
 using System;
 using Normal.Realtime;
@@ -14,10 +13,10 @@ using HeadUpDisplay;
 using UnityEngine.SceneManagement;
 using Interface;
 using Interface.UnitDisplay;
-using Animations;
 
 namespace Normal.Examples.Cube_Player.Scripts
 {
+  using Realtime = Normal.Realtime.Realtime;
   /// <summary>
   /// The MonkeyPlayerManager class handles:
   /// 1. instantiation of the monkey as well as resources and game assets with Multiplayer possibility,
@@ -273,6 +272,7 @@ namespace Normal.Examples.Cube_Player.Scripts
           color = avatarColors[clientID % avatarColors.Length];
           // Set camera to our player ID
           cameraController.SetCamera(clientID);
+          minimapCameraController.SetMinimapCamera(clientID);
           talvirex = realtime;
           // Create our monkeies
           CreateUnit("WorkerMonkeyR", realtime, unitAmount, false);

@@ -5,14 +5,13 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Sets cursor 1 over the bananas. FindObjectOfType returns one BananaTreeManager in the scene,
-    /// not necessarily this tree's.
+    /// Sets cursor 1 over the bananas of the tree this object belongs to.
     /// </summary>
     public class BananaManager : MonoBehaviour {
         BananaTreeManager bananaTreeManager;
 
         private void Awake() {
-            bananaTreeManager = FindObjectOfType<BananaTreeManager>();
+            bananaTreeManager = GetComponentInParent<BananaTreeManager>();
         }
 
         private void OnMouseEnter() {

@@ -5,14 +5,13 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Sets cursor 4 over red bananas. FindObjectOfType returns one RedBananaTreeManager in the
-    /// scene, not necessarily this tree's.
+    /// Sets cursor 4 over the red bananas of the tree this object belongs to.
     /// </summary>
     public class RedBananaManager : MonoBehaviour {
         RedBananaTreeManager bananaTreeManager;
 
         private void Awake() {
-            bananaTreeManager = FindObjectOfType<RedBananaTreeManager>();
+            bananaTreeManager = GetComponentInParent<RedBananaTreeManager>();
         }
         private void OnMouseEnter() {
             if (!EventSystem.current.IsPointerOverGameObject())

@@ -5,14 +5,14 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Wood cursor for red trees. Reads whichever RedBananaTreeManager FindObjectOfType returns
-    /// first.
+    /// Wood cursor for red trees. Reads the RedBananaTreeManager of the tree this object belongs
+    /// to.
     /// </summary>
     public class RedTreeWoodManager : MonoBehaviour {
         RedBananaTreeManager bananaTreeManager;
 
         private void Awake() {
-            bananaTreeManager = FindObjectOfType<RedBananaTreeManager>();
+            bananaTreeManager = GetComponentInParent<RedBananaTreeManager>();
         }
 
         /// <summary>

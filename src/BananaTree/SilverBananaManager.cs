@@ -5,14 +5,13 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Sets cursor 5 over silver bananas. FindObjectOfType returns one SilverBananaTreeManager in
-    /// the scene, not necessarily this tree's.
+    /// Sets cursor 5 over the silver bananas of the tree this object belongs to.
     /// </summary>
     public class SilverBananaManager : MonoBehaviour {
         SilverBananaTreeManager bananaTreeManager;
 
         private void Awake() {
-            bananaTreeManager = FindObjectOfType<SilverBananaTreeManager>();
+            bananaTreeManager = GetComponentInParent<SilverBananaTreeManager>();
         }
         private void OnMouseEnter() {
             if (!EventSystem.current.IsPointerOverGameObject())

@@ -5,14 +5,14 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Wood cursor for silver trees. Reads whichever SilverBananaTreeManager FindObjectOfType
-    /// returns first.
+    /// Wood cursor for silver trees. Reads the SilverBananaTreeManager of the tree this object
+    /// belongs to.
     /// </summary>
     public class SilverTreeWoodManager : MonoBehaviour {
         SilverBananaTreeManager bananaTreeManager;
 
         private void Awake() {
-            bananaTreeManager = FindObjectOfType<SilverBananaTreeManager>();
+            bananaTreeManager = GetComponentInParent<SilverBananaTreeManager>();
         }
 
         /// <summary>

@@ -5,13 +5,13 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Wood cursor for trees. Reads whichever BananaTreeManager FindObjectOfType returns first.
+    /// Wood cursor for trees. Reads the BananaTreeManager of the tree this object belongs to.
     /// </summary>
     public class WoodManager : MonoBehaviour {
         BananaTreeManager bananaTreeManager;
 
         private void Awake() {
-            bananaTreeManager = FindObjectOfType<BananaTreeManager>();
+            bananaTreeManager = GetComponentInParent<BananaTreeManager>();
         }
 
         /// <summary>

@@ -65,10 +65,7 @@ namespace UnityEngine.AI
         [NonSerialized] Vector3 dest;
 
         public Vector3 destination { get => hasDest ? dest : transform.position; set => SetDestination(value); }
-        public bool hasPath => hasDest;
-        public bool pathPending => false;
         public Vector3 velocity { get; private set; }
-        public bool isOnNavMesh => isActiveAndEnabled && NavMesh.HeightAt(transform.position, out _);
         // Distance left to the destination; 0 when there is none or the agent has arrived.
         public float remainingDistance => hasDest ? Flat(dest - transform.position).magnitude : 0f;
 
@@ -84,8 +81,6 @@ namespace UnityEngine.AI
             if (Flat(dest - transform.position).magnitude <= stoppingDistance + 1e-4f) Arrive();
             return true;
         }
-        public void ResetPath() => Arrive();
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; Arrive(); return true; }
 
         void Arrive() { hasDest = false; velocity = Vector3.zero; }
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);

@@ -44,7 +44,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, live, started;
         [NonSerialized] internal readonly List<Coroutine> routines = new List<Coroutine>();
 
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float deltaTime => Engine.Step;
         public static float fixedDeltaTime => Engine.Step;
         public static float time => (float)Engine.now;
-        public static int frameCount => Engine.frame;
     }
 
     // Stand-in extension: drives frames (Frame) and clears all global state (Reset).

@@ -19,7 +19,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pending = new HashSet<KeyCode>();
-        static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), lastFrame = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>(), lastFrame = new HashSet<KeyCode>();
         static Dictionary<string, float> pendingAxes = new Dictionary<string, float>(), axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
@@ -33,13 +33,9 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key) || down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool anyKeyDown => down.Count > 0;
 
         internal static void BeginFrame()
         {
@@ -48,8 +44,6 @@ namespace UnityEngine
             var now = new HashSet<KeyCode>(held);
             now.UnionWith(down);
             foreach (var k in now) if (!lastFrame.Contains(k)) down.Add(k);
-            up = new HashSet<KeyCode>(lastFrame);
-            up.ExceptWith(now);
             lastFrame = now;
             axes = pendingAxes;
             pendingAxes = new Dictionary<string, float>();
@@ -60,14 +54,13 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            up.Clear();
             axes.Clear();
             EventSystem.pointerOverThisFrame = false;
         }
 
         internal static void Clear()
         {
-            held.Clear(); pending.Clear(); down.Clear(); up.Clear(); lastFrame.Clear();
+            held.Clear(); pending.Clear(); down.Clear(); lastFrame.Clear();
             pendingAxes.Clear(); axes.Clear();
             mousePosition = Vector3.zero;
             EventSystem.pointerOverThisFrame = EventSystem.pointerOverNextFrame = false;
@@ -80,7 +73,6 @@ namespace UnityEngine
     {
         // Stand-in extension: the texture last passed to SetCursor.
         public static Texture2D current { get; internal set; }
-        public static bool visible { get; set; } = true;
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => current = texture;
     }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Write(LogType.Log, Text(message));
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Write(LogType.Warning, "Warning: " + Text(message));
         public static void LogError(object message) => Write(LogType.Error, "LogError: " + Text(message));
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception)
@@ -50,15 +49,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetString(string key, string value) => values[key] = value;
-        public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     public static class Resources
@@ -107,10 +99,7 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // First enabled camera tagged MainCamera on an active object, in creation order.
         public static Camera main
@@ -138,11 +127,6 @@ namespace UnityEngine
             var z = Math.Abs(l.z) < 1e-6f ? 1e-6f : l.z;
             return new Vector3((l.x / (z * TanHalf * aspect) + 1) * Screen.width / 2, (l.y / (z * TanHalf) + 1) * Screen.height / 2, l.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 pos)
-        {
-            var d = new Vector3((2 * pos.x / Screen.width - 1) * TanHalf * aspect * pos.z, (2 * pos.y / Screen.height - 1) * TanHalf * pos.z, pos.z);
-            return transform.TransformPoint(d);
-        }
     }
 
     // ---- rendering placeholders ----
@@ -165,7 +149,6 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
-        public bool HasProperty(string name) => colors.ContainsKey(name);
     }
 
     public class Renderer : Component
@@ -208,7 +191,6 @@ namespace UnityEngine
             playing.Add(animation);
             return true;
         }
-        public bool IsPlaying(string name) => playing.Contains(name);
         public void Stop(string name) => playing.Remove(name);
         public void Stop() => playing.Clear();
     }

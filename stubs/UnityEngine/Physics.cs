@@ -187,7 +187,6 @@ namespace UnityEngine
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
             => ignored[layer1 * 32 + layer2] = ignored[layer2 * 32 + layer1] = ignore;
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1 * 32 + layer2];
 
         static bool Overlap(Collider a, Collider b)
         {

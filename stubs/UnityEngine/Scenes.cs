@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int buildIndex, string name) { this.buildIndex = buildIndex; this.name = name; }
         public int buildIndex { get; }
         public string name { get; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
         public override string ToString() => $"{name} ({buildIndex})";
     }
 
@@ -24,8 +22,6 @@ namespace UnityEngine.SceneManagement
         // Stand-in extension: registers a scene; build creates its objects when it is loaded.
         public static void AddScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
 
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => scenes.Count;
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index)
         {

@@ -43,13 +43,7 @@ namespace UnityEngine
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t.parentT) if (ReferenceEquals(t, parent)) return true;
-            return false;
-        }
         public Transform Find(string n)
         {
             var t = this;
@@ -93,8 +87,6 @@ namespace UnityEngine
             var l = Quaternion.Inverse(lr) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - lp);
             return new Vector3(Div(l.x, ls.x), Div(l.y, ls.y), Div(l.z, ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         // ---- movement ----

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal List<Delegate> calls = new List<Delegate>();
-        public void RemoveAllListeners() => calls.Clear();
         internal UnityEventBase Copy()
         {
             var e = (UnityEventBase)MemberwiseClone();

@@ -69,8 +69,9 @@ namespace Lobby
             if (!enteredFirstName && _enteredStatus == _player1Status.text)
             {
                 // Each slot is counted at most once per manager. The flag set below stops the same
-                // label from being counted again on the next frame.
-                _clientSync.IncreaseActiveClients(1);
+                // label from being counted again on the next frame. Only the client whose "you" tag
+                // marks the slot raises the shared count, so each player is counted once.
+                if (youTagBlue.activeSelf) _clientSync.IncreaseActiveClients(1);
                 enteredFirstName = true;
                 clientCount++;
                 _playerStatusSync.SetPlayerStatus(_enteredStatus);
@@ -78,7 +79,7 @@ namespace Lobby
             }
             if (!enteredSecondName && _enteredStatus == _player2Status.text)
             {
-                _clientSync.IncreaseActiveClients(1);
+                if (youTagYellow.activeSelf) _clientSync.IncreaseActiveClients(1);
                 enteredSecondName = true;
                 clientCount++;
                 _player2StatusSync.SetPlayerStatus(_enteredStatus);
@@ -86,7 +87,7 @@ namespace Lobby
             }
             if (!enteredThirdName && _enteredStatus == _player3Status.text)
             {
-                _clientSync.IncreaseActiveClients(1);
+                if (youTagGreen.activeSelf) _clientSync.IncreaseActiveClients(1);
                 enteredThirdName = true;
                 clientCount++;
                 _player3StatusSync.SetPlayerStatus(_enteredStatus);
@@ -94,7 +95,7 @@ namespace Lobby
             }
             if (!enteredFourthName && _enteredStatus == _player4Status.text)
             {
-                _clientSync.IncreaseActiveClients(1);
+                if (youTagRed.activeSelf) _clientSync.IncreaseActiveClients(1);
                 enteredFourthName = true;
                 clientCount++;
                 _player4StatusSync.SetPlayerStatus(_enteredStatus);

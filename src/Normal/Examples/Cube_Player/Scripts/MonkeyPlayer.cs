@@ -187,10 +187,10 @@ namespace Normal.Examples.Cube_Player.Scripts
         }
         
         private void Update() {
-            // Death is read from the synced model flag, so the client that dealt the fatal hit and
-            // every other client all tear the unit down. Clearing alive first makes DestroyMonkey
-            // run once, even though isDestroyed stays true.
-            if(alive && model.isDestroyed) {
+            // Death is read from the synced model flag, and the owning client tears the unit down
+            // for everyone, so the team's worker count falls once. Clearing alive first makes
+            // DestroyMonkey run once, even though isDestroyed stays true.
+            if(alive && model.isDestroyed && _realtimeView.isOwnedLocallySelf) {
                 alive = false;
                 monkeyPlayerManager.DestroyMonkey(this.gameObject, model.isClient);
             } 
@@ -324,7 +324,7 @@ namespace Normal.Examples.Cube_Player.Scripts
                     // The first harvest comes 1.7 s after the animation starts, then one every 2.5
                     // s until the flag is cleared. For example, picking for 7 s gives harvests at
                     // 1.7, 4.2 and 6.7 s.
-                    InvokeRepeating("CollectBananas", 1.7f, 2.5f);
+                    if (_realtimeView.isOwnedLocallySelf) InvokeRepeating("CollectBananas", 1.7f, 2.5f);
                 }
             }
             else {
@@ -344,7 +344,7 @@ namespace Normal.Examples.Cube_Player.Scripts
                     CancelInvoke();
                     _animation.Play("ChopTreeMonkey");
                     triggerChopAnimation = true;
-                    InvokeRepeating("CollectWood", 1.7f, 2.5f);
+                    if (_realtimeView.isOwnedLocallySelf) InvokeRepeating("CollectWood", 1.7f, 2.5f);
                 }
             }
             else {
@@ -364,7 +364,7 @@ namespace Normal.Examples.Cube_Player.Scripts
                     CancelInvoke();
                     _animation.Play("SmashStoneMonkey");
                     triggerSmashAnimation = true;
-                    InvokeRepeating("CollectStones", 1.7f, 2.5f);
+                    if (_realtimeView.isOwnedLocallySelf) InvokeRepeating("CollectStones", 1.7f, 2.5f);
                 }
             }
             else {

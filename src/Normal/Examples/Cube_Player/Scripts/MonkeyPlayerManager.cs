@@ -211,7 +211,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         // Check if client has won, key value will be decreased by 1 everytime a player lost a game
         // This will make sure that the global value is known inside the game and the realtimeserver event model will make sure that always the latest
         // val will be uploaded into the data model
-        if (lobbyManager.clientCount >= 2 && lobbyManager._clientSync.GetActiveClients() <= 1)
+        if (!triggeredLoosing && lobbyManager.clientCount >= 2 && lobbyManager._clientSync.GetActiveClients() <= 1)
         {
           hud.DisplayWinScreen();
         }

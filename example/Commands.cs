@@ -54,6 +54,7 @@ namespace Example
                         if (button != null) button.Press();
                         else foreach (var handler in target.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
                             handler.OnPointerClick(new PointerEventData(EventSystem.current));
+                        Step(1);
                         Say("pressed " + target.name);
                         break;
                     }
@@ -82,6 +83,7 @@ namespace Example
                             what = target.name + " ";
                         }
                         Input.PressMouseButton(button);
+                        Step(1);
                         Say("click " + words[1] + " " + what + "at " + Screen(Input.mousePosition));
                         break;
                     }

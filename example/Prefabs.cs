@@ -35,13 +35,13 @@ namespace Example
             GameObject.CreatePrefab("Rock3_Large", go => Rock(go, "RockLarge", 4f, 60));
             GameObject.CreatePrefab("Resource_Bananatree", go => Tree<BananaTreeManager, BananaManager, WoodManager>(go,
                 (m, bananas) => { m.bananaCount = 10; m.woodCount = 10; m.treeObject = go; m.bananaObject = bananas;
-                    m.bananaCountText = Label(go, "BananaCount", ""); m.woodCountText = Label(go, "WoodCount", ""); }));
+                    m.bananaCountText = Label(go, "TreeBananas", ""); m.woodCountText = Label(go, "TreeWood", ""); }));
             GameObject.CreatePrefab("RedBananaTree", go => Tree<RedBananaTreeManager, RedBananaManager, RedTreeWoodManager>(go,
                 (m, bananas) => { m.bananaCount = 10; m.woodCount = 10; m.treeObject = go; m.bananaObject = bananas;
-                    m.bananaCountText = Label(go, "BananaCount", ""); m.woodCountText = Label(go, "WoodCount", ""); }));
+                    m.bananaCountText = Label(go, "TreeBananas", ""); m.woodCountText = Label(go, "TreeWood", ""); }));
             GameObject.CreatePrefab("SilverBananaTree", go => Tree<SilverBananaTreeManager, SilverBananaManager, SilverTreeWoodManager>(go,
                 (m, bananas) => { m.bananaCount = 10; m.woodCount = 10; m.treeObject = go; m.bananaObject = bananas;
-                    m.bananaCountText = Label(go, "BananaCount", ""); m.woodCountText = Label(go, "WoodCount", ""); }));
+                    m.bananaCountText = Label(go, "TreeBananas", ""); m.woodCountText = Label(go, "TreeWood", ""); }));
             GameObject.CreatePrefab("gefaengnis", go =>
             {
                 go.AddComponent<RealtimeView>();
@@ -170,7 +170,7 @@ namespace Example
             go.tag = tag;
             go.AddComponent<RealtimeView>();
             Box(go, size, size, size, size / 2);
-            var label = Label(go, "StoneCount", "");
+            var label = Label(go, "RockStones", "");
             label.transform.localPosition = new Vector3(0, size + 1, 0);
             label.gameObject.AddComponent<LookAtCamera>();
             var stone = go.AddComponent<StoneManager>();
@@ -202,7 +202,7 @@ namespace Example
             foreach (Transform child in go.transform)
                 if (child.GetComponent<Text>() != null)
                 {
-                    child.localPosition = new Vector3(0, child.name == "BananaCount" ? 6f : 3.5f, 0);
+                    child.localPosition = new Vector3(0, child.name == "TreeBananas" ? 6f : 3.5f, 0);
                     child.gameObject.AddComponent<LookAtCamera>();
                 }
         }

@@ -1,17 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The pause menu of the scene loader. Without a menu object assigned, this object is the menu.
+/// The pause menu of the scene loader; turning it off hides this object.
 /// </summary>
 public class PauseMenu : MonoBehaviour
 {
-    public GameObject menu;
-
     public void MenuOff()
     {
-        if (menu != null)
-            menu.SetActive(false);
-        else
-            gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 }

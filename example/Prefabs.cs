@@ -33,15 +33,9 @@ namespace Example
             GameObject.CreatePrefab("Rock", go => Rock(go, "Rock", 2f, 10));
             GameObject.CreatePrefab("Rock2_Medium", go => Rock(go, "RockMedium", 3f, 30));
             GameObject.CreatePrefab("Rock3_Large", go => Rock(go, "RockLarge", 4f, 60));
-            GameObject.CreatePrefab("Resource_Bananatree", go => Tree<BananaTreeManager, BananaManager, WoodManager>(go,
-                (m, bananas) => { m.bananaCount = 10; m.woodCount = 10; m.treeObject = go; m.bananaObject = bananas;
-                    m.bananaCountText = Label(go, "TreeBananas", ""); m.woodCountText = Label(go, "TreeWood", ""); }));
-            GameObject.CreatePrefab("RedBananaTree", go => Tree<RedBananaTreeManager, RedBananaManager, RedTreeWoodManager>(go,
-                (m, bananas) => { m.bananaCount = 10; m.woodCount = 10; m.treeObject = go; m.bananaObject = bananas;
-                    m.bananaCountText = Label(go, "TreeBananas", ""); m.woodCountText = Label(go, "TreeWood", ""); }));
-            GameObject.CreatePrefab("SilverBananaTree", go => Tree<SilverBananaTreeManager, SilverBananaManager, SilverTreeWoodManager>(go,
-                (m, bananas) => { m.bananaCount = 10; m.woodCount = 10; m.treeObject = go; m.bananaObject = bananas;
-                    m.bananaCountText = Label(go, "TreeBananas", ""); m.woodCountText = Label(go, "TreeWood", ""); }));
+            GameObject.CreatePrefab("Resource_Bananatree", Tree<BananaTreeManager, BananaManager, WoodManager>);
+            GameObject.CreatePrefab("RedBananaTree", Tree<RedBananaTreeManager, RedBananaManager, RedTreeWoodManager>);
+            GameObject.CreatePrefab("SilverBananaTree", Tree<SilverBananaTreeManager, SilverBananaManager, SilverTreeWoodManager>);
             GameObject.CreatePrefab("gefaengnis", go =>
             {
                 go.AddComponent<RealtimeView>();
@@ -170,9 +164,7 @@ namespace Example
             go.tag = tag;
             go.AddComponent<RealtimeView>();
             Box(go, size, size, size, size / 2);
-            var label = Label(go, "RockStones", "");
-            label.transform.localPosition = new Vector3(0, size + 1, 0);
-            label.gameObject.AddComponent<LookAtCamera>();
+            var label = Billboard(go, "RockStones", size + 1);
             var stone = go.AddComponent<StoneManager>();
             stone.count = count;
             stone.countText = label;
@@ -187,7 +179,8 @@ namespace Example
             source.onQuantityChange.AddListener(ui.OnResourceQuantityChange);
         }
 
-        static void Tree<TManager, TBananas, TWood>(GameObject go, System.Action<TManager, GameObject> setup)
+        /// A tree of any kind: its manager (the three kinds share field names), bananas and trunk.
+        static void Tree<TManager, TBananas, TWood>(GameObject go)
             where TManager : MonoBehaviour where TBananas : MonoBehaviour where TWood : MonoBehaviour
         {
             go.AddComponent<RealtimeView>();
@@ -198,13 +191,20 @@ namespace Example
             Box(trunk, 1f, 3f, 1f, 1.5f);
             trunk.AddComponent<TWood>();
             var manager = go.AddComponent<TManager>();
-            setup(manager, bananas);
-            foreach (Transform child in go.transform)
-                if (child.GetComponent<Text>() != null)
-                {
-                    child.localPosition = new Vector3(0, child.name == "TreeBananas" ? 6f : 3.5f, 0);
-                    child.gameObject.AddComponent<LookAtCamera>();
-                }
+            Set(manager, "bananaCount", 10);
+            Set(manager, "woodCount", 10);
+            Set(manager, "treeObject", go);
+            Set(manager, "bananaObject", bananas);
+            Set(manager, "bananaCountText", Billboard(go, "TreeBananas", 6f));
+            Set(manager, "woodCountText", Billboard(go, "TreeWood", 3.5f));
+        }
+
+        static Text Billboard(GameObject parent, string name, float height)
+        {
+            var label = Label(parent, name, "");
+            label.transform.localPosition = new Vector3(0, height, 0);
+            label.gameObject.AddComponent<LookAtCamera>();
+            return label;
         }
 
         static void Banana(GameObject go, string tag)

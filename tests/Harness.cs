@@ -105,6 +105,10 @@ namespace Tests
             Wait(0.04f);
         }
 
+        /// A monkey's synced model (protected, as in the SDK).
+        public static Monkey.MonkeyModel Model(MonkeyPlayer m) => (Monkey.MonkeyModel)typeof(RealtimeComponent<Monkey.MonkeyModel>)
+            .GetProperty("model", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
+
         /// The index `show` prints for an object.
         public static int Index(GameObject go) => Commands.WorldObjects().IndexOf(go);
     }
@@ -135,19 +139,25 @@ namespace Tests
             process.StandardInput.Flush();
         }
 
-        /// Sends `show` until its output contains the text (in the last show's lines).
-        public string ShowUntil(string text, double seconds = 20)
+        /// Sends `show` until its printout satisfies the check, stepping the in-process client (if
+        /// any) at about real time meanwhile; returns that printout.
+        public string Seen(Client c, Func<string, bool> ok, string what, double seconds = 15)
         {
             var watch = Stopwatch.StartNew();
-            while (watch.Elapsed.TotalSeconds < seconds)
+            while (true)
             {
                 int start = Output.Length;
-                Send("show", "wait 0.2");
-                Thread.Sleep(400);
-                var shown = Output.Substring(start);
-                if (shown.Contains(text)) return shown;
+                Send("show", "wait 0");
+                string shown = "";
+                var poll = Stopwatch.StartNew();
+                while (poll.Elapsed.TotalSeconds < 3 && !(shown = Output.Substring(start)).Contains("> waited 0 s"))
+                {
+                    if (c != null) Engine.Frame();
+                    Thread.Sleep(c != null ? 10 : 20);
+                }
+                if (ok(shown)) return shown;
+                if (watch.Elapsed.TotalSeconds > seconds) throw new Exception("process never showed " + what + ":\n" + shown);
             }
-            throw new Exception("never showed '" + text + "':\n" + Output);
         }
 
         public void Dispose()

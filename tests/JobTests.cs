@@ -62,9 +62,7 @@ namespace Tests
         static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
             => Assert.True(Vector3.Distance(expected, actual) < within, "expected " + expected + ", got " + actual);
         static string Screen(Vector3 world) { var p = Camera.main.WorldToScreenPoint(world); return (int)p.x + " " + (int)p.y; }
-        /// A monkey's health lives in its synced model (protected, as in the SDK).
-        static float Health(MonkeyPlayer m) => ((Monkey.MonkeyModel)typeof(Normal.Realtime.RealtimeComponent<Monkey.MonkeyModel>)
-            .GetProperty("model", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m)).health;
+        static float Health(MonkeyPlayer m) => Client.Model(m).health;
 
         [Fact]
         public void Job04_CameraPansWithinLimitsRotatesZoomsAndHTogglesTheMinimap()

@@ -30,27 +30,6 @@ namespace Tests
             return p;
         }
 
-        /// Sends `show` to the process until its printout satisfies the check, stepping the
-        /// in-process client (if any) at about real time meanwhile; returns that printout.
-        internal static string Seen(ProcessClient p, Client c, Func<string, bool> ok, string what, double seconds = 15)
-        {
-            var watch = Stopwatch.StartNew();
-            while (true)
-            {
-                int start = p.Output.Length;
-                p.Send("show", "wait 0");
-                string shown = "";
-                var poll = Stopwatch.StartNew();
-                while (poll.Elapsed.TotalSeconds < 3 && !(shown = p.Output.Substring(start)).Contains("> waited 0 s"))
-                {
-                    if (c != null) Engine.Frame();
-                    Thread.Sleep(c != null ? 10 : 20);
-                }
-                if (ok(shown)) return shown;
-                if (watch.Elapsed.TotalSeconds > seconds) throw new Exception("process never showed " + what + ":\n" + shown);
-            }
-        }
-
         /// The in-process room server's join and leave lines (it prints them to the console).
         static readonly System.Text.StringBuilder serverLog = new System.Text.StringBuilder();
         sealed class Tee : System.IO.TextWriter
@@ -78,8 +57,7 @@ namespace Tests
         static GameObject At(string markerTag, string name) => UnityEngine.Object.FindObjectsOfType<GameObject>()
             .FirstOrDefault(g => g.name == name && g.transform.position == GameObject.FindGameObjectWithTag(markerTag).transform.position);
 
-        internal static float Health(MonkeyPlayer m) => ((MonkeyModel)typeof(RealtimeComponent<MonkeyModel>)
-            .GetProperty("model", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m)).health;
+        static float Health(MonkeyPlayer m) => Client.Model(m).health;
 
         static int ActiveClients() => Client.Find<ClientSync>().GetActiveClients();
 
@@ -97,7 +75,7 @@ namespace Tests
             client.Wait(0.1f);
             Assert.All(Client.Monkeys(1), m => Assert.True(m.capTeamYellow.activeSelf));
             string blueCage = Pos("BlueCagePosition");
-            var shown = Seen(p, client, s => s.Contains("clientID: 1") && Count(s, @"WorkerMonkeyR\(Clone\) tag=PlayerUnits .* owner=0 .*CapBlue") == 4,
+            var shown = p.Seen(client, s => s.Contains("clientID: 1") && Count(s, @"WorkerMonkeyR\(Clone\) tag=PlayerUnits .* owner=0 .*CapBlue") == 4,
                 "client 0's monkeys");
             Assert.Equal(4, Count(shown, @"WorkerMonkeyR\(Clone\) .* owner=1 .*CapYellow"));
             Assert.Matches(@"gefaengnis\(Clone\) tag=\w+ pos=" + Regex.Escape(blueCage), shown);
@@ -120,7 +98,7 @@ namespace Tests
             Assert.True(GameObject.Find("YouTagBlue").activeSelf);
             Assert.Null(GameObject.Find("YouTagYellow"));
             Assert.NotNull(GameObject.Find("StartButton"));
-            Seen(p, client, s => s.Contains("text Player1Status: entered") && s.Contains("text Player2Status: entered")
+            p.Seen(client, s => s.Contains("text Player1Status: entered") && s.Contains("text Player2Status: entered")
                 && s.Contains("button StartButton"), "both slots entered");
 
             client.Run("press StartButton");
@@ -133,14 +111,14 @@ namespace Tests
             Assert.NotEqual(before, rig.position);
 
             p.Send("mouse 640 360");
-            var first = Seen(p, client, s => !s.Contains("Player1Status") && !s.Contains("button StartButton"), "lobby hidden");
+            var first = p.Seen(client, s => !s.Contains("Player1Status") && !s.Contains("button StartButton"), "lobby hidden");
             p.Send("mouse 640 719", "wait 0.3", "mouse 640 360");
             string Ground(string s) => Regex.Match(s, @"\] Ground .* screen=(\S+ \S+)").Groups[1].Value;
-            Seen(p, client, s => Ground(s) != Ground(first), "camera panned");
+            p.Seen(client, s => Ground(s) != Ground(first), "camera panned");
 
             using var late = Player(room);
             client.StepUntil(() => Logged($"leave room '{room}' client 2"), what: "the late joiner in and out");
-            Seen(late, client, s => s.Contains("scene: Menu") && s.Contains("button Play"), "the menu");
+            late.Seen(client, s => s.Contains("scene: Menu") && s.Contains("button Play"), "the menu");
         }
 
         [Fact]
@@ -156,7 +134,7 @@ namespace Tests
                 client.StepUntil(() => Enumerable.Range(1, 3).All(id => Client.Monkeys(id).Count == 4), 20, "three more players");
                 fifth.Send("type InputFieldRoomName " + room, "press Play");
                 client.StepUntil(() => Logged($"join room '{room}' client 4") && Logged($"leave room '{room}' client 4"), what: "the fifth in and out");
-                Seen(fifth, client, s => s.Contains("scene: Menu") && s.Contains("button Play"), "the menu");
+                fifth.Seen(client, s => s.Contains("scene: Menu") && s.Contains("button Play"), "the menu");
             }
             finally { others.ForEach(o => o.Dispose()); }
         }
@@ -211,7 +189,7 @@ namespace Tests
             manager.countRedBananas = 1;
             client.Run("press RedBananas");
             client.StepUntil(() => victim == null, 20, "the victim's death");
-            var shown = Seen(p, client, s => s.Contains("text WorkersCount: 3"), "worker count 3");
+            var shown = p.Seen(client, s => s.Contains("text WorkersCount: 3"), "worker count 3");
             Assert.Equal(3, Count(shown, @"owner=1 .*CapYellow"));
             Assert.Equal(3, Client.Find<CounterComponent>().GetMonkeyCountClient(1));
         }
@@ -224,7 +202,7 @@ namespace Tests
             client.Join(room);
             using var p = Player(room);
             client.StepUntil(() => Client.Monkeys(1).Count == 4 && Status(2) == "entered", what: "client 1 in the lobby");
-            Seen(p, client, s => s.Contains("text Player1Status: entered"), "both slots");
+            p.Seen(client, s => s.Contains("text Player1Status: entered"), "both slots");
             Idle(client, 0.5);
             int active = ActiveClients();
             client.Run("press StartButton", "press RedBananas");
@@ -238,7 +216,7 @@ namespace Tests
                 Attack(client, throwers[k], target.gameObject);
                 client.StepUntil(() => target == null, 30, "a kill");
             }
-            Seen(p, client, s => s.Contains("text LoseText"), "the lose screen");
+            p.Seen(client, s => s.Contains("text LoseText"), "the lose screen");
             Assert.DoesNotContain("WinText", p.Output);
             Idle(client, 1);
             Assert.Equal(active - 1, ActiveClients());

@@ -107,7 +107,7 @@ namespace Tests
             var dino = GameObject.Find("DinoGreen(Clone)").GetComponent<RealtimeView>();
             theirs.RequestOwnership();
             dino.RequestOwnership();
-            MultiplayerTests.Seen(first, client, s => MultiplayerTests.Count(s, @"DinoGreen\(Clone\) .* owner=0") == 1, "the dino owned by 0");
+            first.Seen(client, s => MultiplayerTests.Count(s, @"DinoGreen\(Clone\) .* owner=0") == 1, "the dino owned by 0");
             Assert.Equal((1, 0), (theirs.ownerIDSelf, dino.ownerIDSelf));
 
             // The leaver's monkeys go for everyone; its unowned cage stays.
@@ -118,7 +118,7 @@ namespace Tests
             // The next joiner takes the free ID 1 and gets the room's state: owners and slots.
             using var second = new ProcessClient(fixture.Server.Port);
             second.Send("type InputFieldRoomName " + room, "press Play");
-            var shown = MultiplayerTests.Seen(second, client, s => s.Contains("clientID: 1") && s.Contains("text Player2Status: entered"), "the join");
+            var shown = second.Seen(client, s => s.Contains("clientID: 1") && s.Contains("text Player2Status: entered"), "the join");
             Assert.Equal(1, MultiplayerTests.Count(shown, @"DinoGreen\(Clone\) .* owner=0"));
             Assert.Equal(4, MultiplayerTests.Count(shown, @"WorkerMonkeyR\(Clone\) .* owner=0"));
             Assert.Contains("text Player1Status: entered", shown);
@@ -132,12 +132,11 @@ namespace Tests
             var manager = client.Join(room);
             using var p = new ProcessClient(fixture.Server.Port);
             p.Send("type InputFieldRoomName " + room, "press Play");
-            var shown = MultiplayerTests.Seen(p, client, s => MultiplayerTests.Count(s, @"WorkerMonkeyR\(Clone\) .* owner=1") == 4, "client 1's monkeys");
+            var shown = p.Seen(client, s => MultiplayerTests.Count(s, @"WorkerMonkeyR\(Clone\) .* owner=1") == 4, "client 1's monkeys");
             string Index(string pattern) => System.Text.RegularExpressions.Regex.Match(shown, @"\[(\d+)\] " + pattern).Groups[1].Value;
             p.Send("click left " + Index(@"WorkerMonkeyR\(Clone\) .* owner=1"), "wait 0.1", "click right " + Index(@"Rock\(Clone\) tag=Rock pos=\(-62"));
             var theirs = Client.Monkeys(1);
-            var model = typeof(RealtimeComponent<Monkey.MonkeyModel>).GetProperty("model", Any);
-            client.StepUntil(() => theirs.Any(m => ((Monkey.MonkeyModel)model.GetValue(m)).isSmashing), what: "client 1 smashing");
+            client.StepUntil(() => theirs.Any(m => Client.Model(m).isSmashing), what: "client 1 smashing");
             client.Wait(5);                                            // two of their ticks
             Assert.Equal(50, manager.countStone);
         }

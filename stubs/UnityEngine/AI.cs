@@ -56,6 +56,8 @@ namespace UnityEngine.AI
 
     public sealed class NavMeshAgent : Behaviour
     {
+        // The engine's default agent radius; no prefab sets another.
+        const float Radius = 0.5f;
         public float speed { get; set; } = 3.5f;
         public float stoppingDistance { get; set; }
         public float baseOffset { get; set; }
@@ -102,6 +104,30 @@ namespace UnityEngine.AI
             }
             if (NavMesh.HeightAt(p, out var y)) p.y = y + baseOffset;
             transform.position = p;
+        }
+
+        // Called once per frame by the engine after the agents moved: agents are kept apart. An agent
+        // without a path that overlaps another is shoved out of it, all the way by one that walks,
+        // half way by an idle one. A synced copy that another client drives goes back to its owner's
+        // pose in LateUpdate, so only the driving client's shove lasts.
+        internal static void Separate(NavMeshAgent[] agents)
+        {
+            foreach (var a in agents)
+            {
+                if (a.destroyed || !a.isActiveAndEnabled || a.hasDest) continue;
+                foreach (var b in agents)
+                {
+                    if (ReferenceEquals(a.gameObject, b.gameObject) || b.destroyed || !b.isActiveAndEnabled) continue;
+                    var p = a.transform.position;
+                    var apart = Flat(p - b.transform.position);
+                    float distance = apart.magnitude, overlap = 2 * Radius - distance;
+                    if (overlap <= 0) continue;
+                    var away = distance > 1e-4f ? apart / distance : Flat(b.transform.forward).normalized;
+                    p += away * (b.hasDest ? overlap : overlap / 2);
+                    if (NavMesh.Nearest(p, out var q)) p = new Vector3(q.x, p.y, q.z);
+                    a.transform.position = p;
+                }
+            }
         }
     }
 }

@@ -51,7 +51,9 @@ namespace UnityEngine
             MouseEvents();
             foreach (var b in Behaviours()) if (b.live && b.started) Call(b, "Update");
             RunTimers();
-            foreach (var a in components.OfType<NavMeshAgent>().ToArray()) a.Move();
+            var agents = components.OfType<NavMeshAgent>().ToArray();
+            foreach (var a in agents) a.Move();
+            NavMeshAgent.Separate(agents);
             foreach (var b in Behaviours()) if (b.live && b.started) Call(b, "LateUpdate");
             DestroyDue();
             SceneManager.LoadPending();

@@ -138,20 +138,8 @@ namespace Tests
             finally { others.ForEach(o => o.Dispose()); }
         }
 
-        static string Aim(GameObject target)
-        {
-            var c = target.transform.position;
-            var aim = new[] { c + new Vector3(0, 1, -0.4f), c + new Vector3(-0.4f, 1, 0) }
-                .Select(w => Camera.main.WorldToScreenPoint(w))
-                .First(sp => Physics.Raycast(Camera.main.ScreenPointToRay(sp), out var hit) && hit.collider.gameObject == target
-                    && (hit.point.z < c.z - 0.39f || hit.point.x < c.x - 0.39f));
-            return FormattableString.Invariant($"click right {aim.x} {aim.y}");
-        }
-
         /// Selects the thrower and right-clicks the target from a view of the yellow corner: the
         /// view moves from the own corner by the corners' distance, as a player would scroll there.
-        /// The aim is the target's south or west side: the thrower stops on the clicked point and
-        /// its banana starts 1 ahead plus (-0.4, 1.9, -0.4), so from the east side it flies past.
         static void Attack(Client client, MonkeyPlayer thrower, GameObject target)
         {
             client.Wait(0.04f); // a button pressed just before keeps the next frame's clicks on the UI
@@ -159,7 +147,7 @@ namespace Tests
             client.Wait(0.04f);
             var rig = GameObject.Find("CameraRig").transform;
             rig.position += new Vector3(-150, 0, 0);
-            client.Run(Aim(target));
+            client.Run("click right " + Client.Index(target));
             client.Wait(0.04f);
             rig.position += new Vector3(150, 0, 0);
         }
@@ -207,7 +195,7 @@ namespace Tests
             client.Run("press StartButton", "press RedBananas");
             var hud = Client.Find<HUD>();
             // Each enemy gets a fresh thrower from home, from the east end of the row westwards
-            // (a thrower coming from the west, or going on to the next one, misses or hits itself).
+            // (a thrower coming from the west is hit by its own banana too).
             var throwers = Client.Monkeys(0);
             for (int k = 0; k < 4; k++)
             {

@@ -790,7 +790,8 @@ namespace Normal.Examples.Cube_Player.Scripts
         
         /// <summary>
         /// Health can go below zero, and nothing here stops repeated hits. Setting isDestroyed is
-        /// all it takes to trigger removal, which happens in Update on each client.
+        /// all it takes to trigger removal, which the owning client carries out in Update for
+        /// everyone.
         /// </summary>
         public void DecreaseHealth(int decrease) 
         {

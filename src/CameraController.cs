@@ -125,6 +125,8 @@ public class CameraController : MonoBehaviour
         }
         else
             Debug.Log("MAJOR Player Color Issue or too many players connected");
+        // Rotation goes on from the heading set here
+        yaw = transform.eulerAngles.y;
     }
     
     /// <summary>

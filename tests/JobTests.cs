@@ -78,7 +78,7 @@ namespace Tests
             client.Run("wait 10");
             Assert.Equal(100f, rig.position.x, 3);                  // held at the pan limit
             client.Run("mouse 640 360", "rotate 5 -2");
-            Near(new Vector3(20, 50, 0), rig.eulerAngles);
+            Near(new Vector3(20, 13, 0), rig.eulerAngles);          // on from the start heading 323
             var cam = Camera.main.transform;
             var before = cam.position;
             client.Run("scroll 1", "wait 0.02");                    // zoomSpeed 20 along the view

@@ -119,6 +119,7 @@ namespace Dino {
 				_healthShouldWrite = false;
 				stream.WriteVarint32(3, (uint)(_animation ? 1 : 0));
 				_animationShouldWrite = false;
+				InvalidateUnreliableLength();
 			} else if (context.unreliableChannel) {
 				if (_positionShouldWrite) {
 					_positionShouldWrite = false;
@@ -169,6 +170,8 @@ namespace Dino {
 					}
 				}
 			}
+			// Cleared flags change the unreliable length too
+			InvalidateUnreliableLength();
 		}
 	}
 }

@@ -427,6 +427,7 @@ public partial class MonkeyModel : RealtimeModel {
             stream.WriteVarint32(10, _isIdling ? 1u : 0);
             stream.WriteVarint32(11, _isDestroyed ? 1u : 0);
             stream.WriteVarint32(12, (uint) _isClient);
+            InvalidateUnreliableLength();
             
             return;
         }
@@ -627,6 +628,7 @@ public partial class MonkeyModel : RealtimeModel {
                 }
             }
         }
+        InvalidateUnreliableLength();
     }
     
     private void FlattenCache() {

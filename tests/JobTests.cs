@@ -404,9 +404,16 @@ namespace Tests
             Assert.True(k.isSelected && k.smashAnim);
             client.StepUntil(() => manager.countStone != 50, what: "king smashes");
             Assert.Equal(55, manager.countStone);
-            k.AttackEnemy(Go("DinoGreen(Clone)").transform.position);
-            Assert.Equal(45, manager.countBananas);
+            Send(client, k, Go("DinoGreen(Clone)"));                // throws on arrival, 5 bananas each
+            client.StepUntil(() => manager.countBananas == 45, what: "king throws");
             Assert.NotNull(Go("Banana(Clone)"));
+
+            k.redTreeToChop.DecreaseAvailableWood(k.redTreeToChop.woodCount);   // another kind used up
+            Send(client, k, k.treeToChop.transform.Find("Trunk").gameObject);
+            client.StepUntil(() => manager.countWood == 55, what: "king chops");
+            k.bananaToPick.DecreaseAvailableBananas(k.bananaToPick.bananaCount);
+            Send(client, k, k.redBananaToPick.bananaObject);
+            client.StepUntil(() => manager.countRedBananas == 55, what: "king picks");
         }
     }
 }

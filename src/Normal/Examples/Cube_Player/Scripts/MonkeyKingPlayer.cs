@@ -157,7 +157,7 @@ namespace Normal.Examples.Cube_Player.Scripts
                         if(throwAnim)
                         {
                             animator.SetBool("isThrowing", true);
-                            InvokeRepeating("AttackEnemy", 1.7f, 2.5f);
+                            InvokeRepeating("AttackDestination", 1.7f, 2.5f);
                         }
                     }
                 }
@@ -195,9 +195,8 @@ namespace Normal.Examples.Cube_Player.Scripts
 
             if (chopAnim)
             {
-                // Chopping stops as soon as any one of the three tree managers reports no wood,
-                // whichever kind is being chopped.
-                if(treeToChop.woodCount <= 0 || redTreeToChop.woodCount <= 0 || silverTreeToChop.woodCount <= 0)
+                // Chopping stops once the tree of the kind being chopped reports no wood.
+                if((normalTree && treeToChop.woodCount <= 0) || (redTree && redTreeToChop.woodCount <= 0) || (silverTree && silverTreeToChop.woodCount <= 0))
                 {
                     chopAnim = false;
                     animator.SetBool("isChopping", false);
@@ -208,8 +207,8 @@ namespace Normal.Examples.Cube_Player.Scripts
 
             if (pickAnim)
             {
-                // Picking stops as soon as any one of the three tree managers reports no bananas.
-                if (bananaToPick.bananaCount <= 0 || redBananaToPick.bananaCount <= 0 || silverBananaToPick.bananaCount <= 0)
+                // Picking stops once the tree of the kind being picked reports no bananas.
+                if ((normalTree && bananaToPick.bananaCount <= 0) || (redTree && redBananaToPick.bananaCount <= 0) || (silverTree && silverBananaToPick.bananaCount <= 0))
                 {
                     pickAnim = false;
                     animator.SetBool("isPicking", false);
@@ -229,6 +228,7 @@ namespace Normal.Examples.Cube_Player.Scripts
             _realtimeTransform.RequestOwnership();
             monkeyPositionThresholdVector.Set(xPositionThreshold, 0f, zPositionThreshold);
             destination+= monkeyPositionThresholdVector;
+            this.destination = destination;
             navAgent.SetDestination(destination);
             model.position = transform.position;
             _realtimeTransform.transform.position = model.position;
@@ -357,6 +357,15 @@ namespace Normal.Examples.Cube_Player.Scripts
             int currentBananaToThrow = attackMode.currentActiveBanana;
             monkeyPlayerManager.SpawnBanana(transform.position + (transform.forward * 1) + new Vector3(0, 1.5f, 0), transform.rotation, target, currentBananaToThrow);                        
             monkeyPlayerManager.DecreaseBananas(5);
+        }
+
+        /// <summary>
+        /// The repeating throw started on arrival. Invoke calls only methods without parameters,
+        /// so this one throws at the point the king was sent to.
+        /// </summary>
+        public void AttackDestination()
+        {
+            AttackEnemy(destination);
         }
 
         /// <summary>

@@ -260,6 +260,10 @@ namespace Tests
             int stone = manager.countStone;
             client.StepUntil(() => manager.countStone != stone, what: "king gathers");
             Assert.Equal(stone + 30, manager.countStone);
+            king.DecreaseHealth(500);                               // the king was never a counted worker
+            client.StepUntil(() => king == null, what: "king dies");
+            client.Wait(0.1f);
+            Assert.Equal("4", Client.Text("WorkersCount"));
         }
 
         [Fact]

@@ -1127,8 +1127,8 @@ namespace Normal.Examples.Cube_Player.Scripts
         return;
       }
       // This matches on the clone name, so it only affects objects spawned from the
-      // "WorkerMonkeyR" prefab. Real kings use that prefab too, so destroying one through this
-      // method also lowers the shared worker count.
+      // "WorkerMonkeyR" prefab. Real kings use that prefab too, but were never counted, so the
+      // shared worker count is lowered only for workers.
       if (obj.name == "WorkerMonkeyR(Clone)")
       {
         // The object is destroyed in Realtime before it is removed from the selection, so the
@@ -1137,7 +1137,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         // A monkey that is destroyed cannot be targeted anymore, remove it from target list
         InputManager.InputHandler.instance.selectedMonkeys.Remove(obj);
         // Also we decrease the amount of monkeeis for the team by 1
-        decreaseMonkeyCounter(1, transferredClientID);
+        if (!obj.CompareTag("MonkeyKing")) decreaseMonkeyCounter(1, transferredClientID);
       }
     }
     /// Destroy a unit for all clients. 

@@ -56,11 +56,11 @@ namespace StartGame
 
         /// <summary>
         /// Acts every frame while the flag is set, calling EnableCamera each time. Clearing the
-        /// flag never shows the lobby again.
+        /// flag never shows the lobby again. There is no model until the room is joined.
         /// </summary>
         private void Update()
         {
-            if (model.startGame)
+            if (model != null && model.startGame)
             {
                 _lobbyManager._lobbyScreen.SetActive(false);
                 _cameraController.EnableCamera();

@@ -13,7 +13,7 @@ namespace Interface.UnitDisplay {
 
         void Start() {
             count = 3;
-            countText.text = count.ToString();
+            countText.text = count.ToString() + "/3";
         }
 
         void Awake() {

@@ -27,7 +27,7 @@ namespace Normal.Examples.Cube_Player.Scripts
     {
         public static MonkeyPlayerManager instance;
         private Realtime _realtime;
-        private Realtime talvirex;
+        private Realtime connectedRealtime;
         private Vector3 start;
         private Vector3 xPos;
         private Vector3 teamPos;
@@ -273,7 +273,7 @@ namespace Normal.Examples.Cube_Player.Scripts
           // Set camera to our player ID
           cameraController.SetCamera(clientID);
           minimapCameraController.SetMinimapCamera(clientID);
-          talvirex = realtime;
+          connectedRealtime = realtime;
           // Create our monkeies
           CreateUnit("WorkerMonkeyR", realtime, unitAmount, false);
           // Rotation is needed in order to instantiate his spawn rigth in front of the other team
@@ -399,7 +399,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         if (!EventSystem.current.IsPointerOverGameObject() && clientIDBungalow == clientID && countBananas >= 53)
         {
           DecreaseBananas(50);
-          CreateUnitBungalowClick("WorkerMonkeyR", talvirex, unitCount, true, clickPosition.x + 5f, clickPosition.z);
+          CreateUnitBungalowClick("WorkerMonkeyR", connectedRealtime, unitCount, true, clickPosition.x + 5f, clickPosition.z);
         }
       }
 
@@ -1304,7 +1304,7 @@ namespace Normal.Examples.Cube_Player.Scripts
       // Create real monkey king with the first Playercharacter prefab
       if (clientID == 0)
       {
-        CreateMonkeyKing("WorkerMonkeyR", talvirex, "blue");
+        CreateMonkeyKing("WorkerMonkeyR", connectedRealtime, "blue");
       }
       SpawnBlueMonkeyKingParticles(monkeyKingBluePos, Quaternion.identity);
     }
@@ -1316,7 +1316,7 @@ namespace Normal.Examples.Cube_Player.Scripts
       // Create real monkey king with the first Playercharacter prefab
       if (clientID == 1)
       {
-        CreateMonkeyKing("WorkerMonkeyR", talvirex, "yellow");
+        CreateMonkeyKing("WorkerMonkeyR", connectedRealtime, "yellow");
       }
       SpawnYellowMonkeyKingParticles(monkeyKingYellowPos, Quaternion.identity);
     }
@@ -1328,7 +1328,7 @@ namespace Normal.Examples.Cube_Player.Scripts
       // Create real monkey king with the first Playercharacter prefab
       if (clientID == 2)
       {
-        CreateMonkeyKing("WorkerMonkeyR", talvirex, "green");
+        CreateMonkeyKing("WorkerMonkeyR", connectedRealtime, "green");
       }
       SpawnGreenMonkeyKingParticles(monkeyKingGreenPos, Quaternion.identity);
     }
@@ -1340,7 +1340,7 @@ namespace Normal.Examples.Cube_Player.Scripts
       // Create real monkey king with the first Playercharacter prefab
       if (clientID == 3)
       {
-        CreateMonkeyKing("WorkerMonkeyR", talvirex, "red");
+        CreateMonkeyKing("WorkerMonkeyR", connectedRealtime, "red");
       }
       SpawnRedMonkeyKingParticles(monkeyKingRedPos, Quaternion.identity);
     }

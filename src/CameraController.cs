@@ -266,8 +266,8 @@ public class CameraController : MonoBehaviour
                         // facing - 90 - 180 is facing - 270, so this weight runs from 0 at 270 to
                         // 1 at 360.
                         var facingPercentage270 = 1 - (facing - 90 - 180) / 90f;
-                        var facingPercentage26 = (facing - 90 - 180) / 90f;
-                        pos.x += panSpeed * Time.deltaTime * facingPercentage26;
+                        var facingPercentage360 = (facing - 90 - 180) / 90f;
+                        pos.x += panSpeed * Time.deltaTime * facingPercentage360;
                         pos.z += panSpeed * Time.deltaTime * facingPercentage270;
                     }
                 }
@@ -284,8 +284,8 @@ public class CameraController : MonoBehaviour
                     else
                     {
                         var facingPercentage270 = 1 - (facing - 90 - 180) / 90f;
-                        var facingPercentage26 = (facing - 90 - 180) / 90f;
-                        pos.x -= panSpeed * Time.deltaTime * facingPercentage26;
+                        var facingPercentage360 = (facing - 90 - 180) / 90f;
+                        pos.x -= panSpeed * Time.deltaTime * facingPercentage360;
                         pos.z -= panSpeed * Time.deltaTime * facingPercentage270;
                     }
                 }
@@ -302,9 +302,9 @@ public class CameraController : MonoBehaviour
                     else
                     {
                         var facingPercentage270 = 1 - (facing - 90 - 180) / 90f;
-                        var facingPercentage26 = (facing - 90 - 180) / 90f;
+                        var facingPercentage360 = (facing - 90 - 180) / 90f;
                         pos.x -= panSpeed * Time.deltaTime * facingPercentage270;
-                        pos.z += panSpeed * Time.deltaTime * facingPercentage26;
+                        pos.z += panSpeed * Time.deltaTime * facingPercentage360;
                     }
                 }
                 //DOWN
@@ -320,9 +320,9 @@ public class CameraController : MonoBehaviour
                     else
                     {
                         var facingPercentage270 = 1 - (facing - 90 - 180) / 90f;
-                        var facingPercentage26 = (facing - 90 - 180) / 90f;
+                        var facingPercentage360 = (facing - 90 - 180) / 90f;
                         pos.x += panSpeed * Time.deltaTime * facingPercentage270;
-                        pos.z -= panSpeed * Time.deltaTime * facingPercentage26;
+                        pos.z -= panSpeed * Time.deltaTime * facingPercentage360;
                     }
                 }
             }

@@ -58,7 +58,7 @@ public class CageManager : MonoBehaviour
         if (healthBlue <= 0)
         {
             monkeyPlayerManager.DestroyResource(cageBlue);
-            monkeyKingPlayerManager.DestroyFakeKing(("blue"));
+            monkeyKingPlayerManager.DestroyFakeKing("blue");
         }
         
 
@@ -66,21 +66,21 @@ public class CageManager : MonoBehaviour
         if (healthYellow <= 0)
         {
             monkeyPlayerManager.DestroyResource(cageYellow);
-            monkeyKingPlayerManager.DestroyFakeKing(("yellow"));
+            monkeyKingPlayerManager.DestroyFakeKing("yellow");
         }
 
 
         if (healthGreen <= 0)
         {
             monkeyPlayerManager.DestroyResource(cageGreen);
-            monkeyKingPlayerManager.DestroyFakeKing(("green"));
+            monkeyKingPlayerManager.DestroyFakeKing("green");
         }
 
 
         if (healthRed <= 0)
         {
             monkeyPlayerManager.DestroyResource(cageRed);
-            monkeyKingPlayerManager.DestroyFakeKing(("red"));
+            monkeyKingPlayerManager.DestroyFakeKing("red");
         }
     }
 
@@ -89,7 +89,7 @@ public class CageManager : MonoBehaviour
     {
 
         //spawn explosion 
-        monkeyPlayerManager.SpawnExplosion(gameObject.transform.position, gameObject.transform.rotation); ;
+        monkeyPlayerManager.SpawnExplosion(gameObject.transform.position, gameObject.transform.rotation);
 
         //manage health behavior
         if (other.gameObject.CompareTag("BananaNormal"))

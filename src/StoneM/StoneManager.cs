@@ -130,10 +130,7 @@ namespace StoneM {
             piece.GetComponent<Rigidbody>().mass = cubeSize * 2;
 
             // Set color
-            float colorX = 0.295696f;
-            float colorY = 0.295696f;
-            float colorZ = 0.295696f;
-            Color color = new Color(colorX, colorY, colorZ);
+            Color color = new Color(0.295696f, 0.295696f, 0.295696f);
             // Reading .material gives each piece its own material instance.
             piece.GetComponent<MeshRenderer>().material.SetColor("_Color", color);
 

@@ -777,7 +777,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         if (countBananas > 2)
         {
           this.normalTree = true;
-          GameObject item = Instantiate(plantBlueprint) as GameObject;
+          Instantiate(plantBlueprint);
           countBananas -= 3;
         }
       }
@@ -792,7 +792,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         if (countWood > 29 && countStone > 19)
         {
           bungalow = true;
-          GameObject item = Instantiate(plantBlueprint) as GameObject;
+          Instantiate(plantBlueprint);
           countWood -= 30;
           countStone -= 20;
         }
@@ -808,7 +808,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         if (countSilverBananas > 9)
         {
           redTree = true;
-          GameObject item = Instantiate(plantBlueprint) as GameObject;
+          Instantiate(plantBlueprint);
           countSilverBananas -= 10;
         }
       }
@@ -823,7 +823,7 @@ namespace Normal.Examples.Cube_Player.Scripts
         if (countBananas > 99)
         {
           silverTree = true;
-          GameObject item = Instantiate(plantBlueprint) as GameObject;
+          Instantiate(plantBlueprint);
           countBananas -= 100;
         }
       }

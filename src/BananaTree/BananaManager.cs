@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Sets cursor 1 over the bananas of the tree this object belongs to.
+    /// Sets the bananas cursor over the bananas of the tree this object belongs to.
     /// </summary>
     public class BananaManager : MonoBehaviour {
         BananaTreeManager bananaTreeManager;
@@ -16,7 +16,7 @@ namespace BananaTree {
 
         private void OnMouseEnter() {
             if (!EventSystem.current.IsPointerOverGameObject())
-                CursorManager.Instance.SetCursorType(1);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.BANANAS);
         }
         /// <summary>
         /// Runs every frame while hovering, so depletion resets the cursor without leaving and
@@ -24,15 +24,15 @@ namespace BananaTree {
         /// </summary>
         private void OnMouseOver() {
             if (bananaTreeManager.bananaCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
 
             if (bananaTreeManager.bananaCount <= 0 && bananaTreeManager.woodCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
         }
         private void OnMouseExit() {
-            CursorManager.Instance.SetCursorType(0);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
         }
     }
 }

@@ -22,26 +22,26 @@ namespace BananaTree {
         private void OnMouseEnter() {
 
             if (bananaTreeManager.woodCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
                 return;
             }
 
             if (!EventSystem.current.IsPointerOverGameObject())
-                CursorManager.Instance.SetCursorType(2);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.WOOD);
         }
         /// <summary>
         /// Runs every frame while hovering, so the cursor resets as soon as the wood is used up.
         /// </summary>
         private void OnMouseOver() {
             if (bananaTreeManager.woodCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
             if (bananaTreeManager.bananaCount <= 0 && bananaTreeManager.woodCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
         }
         private void OnMouseExit() {
-            CursorManager.Instance.SetCursorType(0);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
         }
     }
 }

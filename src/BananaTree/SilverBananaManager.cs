@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace BananaTree {
     /// <summary>
-    /// Sets cursor 5 over the silver bananas of the tree this object belongs to.
+    /// Sets the silver bananas cursor over the silver bananas of the tree this object belongs to.
     /// </summary>
     public class SilverBananaManager : MonoBehaviour {
         SilverBananaTreeManager bananaTreeManager;
@@ -15,7 +15,7 @@ namespace BananaTree {
         }
         private void OnMouseEnter() {
             if (!EventSystem.current.IsPointerOverGameObject())
-                CursorManager.Instance.SetCursorType(5);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.SILVER_BANANAS);
         }
         /// <summary>
         /// Runs every frame while hovering, so depletion resets the cursor without leaving and
@@ -23,15 +23,15 @@ namespace BananaTree {
         /// </summary>
         private void OnMouseOver() {
             if (bananaTreeManager.bananaCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
 
             if (bananaTreeManager.bananaCount <= 0 && bananaTreeManager.woodCount <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
         }
         private void OnMouseExit() {
-            CursorManager.Instance.SetCursorType(0);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
         }
     }
 }

@@ -139,20 +139,20 @@ namespace StoneM {
         }
 
         /// <summary>
-        /// Cursor 3 is set only when the pointer is not over UI.
+        /// The stone cursor is set only when the pointer is not over UI.
         /// </summary>
         private void OnMouseEnter() {
             if (!EventSystem.current.IsPointerOverGameObject())
-                CursorManager.Instance.SetCursorType(3);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.STONE);
         }
         private void OnMouseOver() {
             // Once the rock is depleted, hovering resets the cursor every frame.
             if (count <= 0) {
-                CursorManager.Instance.SetCursorType(0);
+                CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
             }
         }
         private void OnMouseExit() {
-            CursorManager.Instance.SetCursorType(0);
+            CursorManager.Instance.SetCursorType(CursorManager.CursorType.CURSOR);
         }
     }
 }

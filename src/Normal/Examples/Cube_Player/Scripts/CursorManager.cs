@@ -3,8 +3,7 @@ using UnityEngine;
 namespace Normal.Examples.Cube_Player.Scripts
 {
     /// <summary>
-    /// Scene-wide cursor switcher. Hover handlers pass a CursorType, or its number: 0 default,
-    /// 1 bananas, 2 wood, 3 stone, 4 red bananas, 5 silver bananas.
+    /// Scene-wide cursor switcher. Hover handlers pass the CursorType of what is under the mouse.
     /// </summary>
     public class CursorManager : MonoBehaviour
     {
@@ -28,11 +27,6 @@ namespace Normal.Examples.Cube_Player.Scripts
         private void Awake()
         {
             Instance = this;
-        }
-
-        public void SetCursorType(int type)
-        {
-            SetCursorType((CursorType)type);
         }
 
         /// <summary>

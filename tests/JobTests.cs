@@ -15,7 +15,7 @@ namespace Tests
     public class JobTests
     {
         [Fact]
-        public void Job01_MenuLoadsTheGameInTheTypedRoomAndQuitEnds()
+        public void MenuLoadsTheGameInTheTypedRoomAndQuitEnds()
         {
             var client = new Client();
             var room = Client.NewRoom();
@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job02_JoiningSpawnsTheTeamAndClientZerosWorld()
+        public void JoiningSpawnsTheTeamAndClientZerosWorld()
         {
             var client = new Client();
             var manager = client.Join();
@@ -65,7 +65,7 @@ namespace Tests
         static float Health(MonkeyPlayer m) => Client.Model(m).health;
 
         [Fact]
-        public void Job04_CameraPansWithinLimitsRotatesZoomsAndHTogglesTheMinimap()
+        public void CameraPansWithinLimitsRotatesZoomsAndHTogglesTheMinimap()
         {
             var client = new Client();
             client.Join();
@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job05_SelectedMonkeysWalkSpreadOutAndAMoveCancelsGathering()
+        public void SelectedMonkeysWalkSpreadOutAndAMoveCancelsGathering()
         {
             var client = new Client();
             client.Join();
@@ -113,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job06_GatheringStoneBananasAndWoodMovesTheCountsAndAnEmptyRockGoes()
+        public void GatheringStoneBananasAndWoodMovesTheCountsAndAnEmptyRockGoes()
         {
             var client = new Client();
             var manager = client.Join();
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job07_BuildingPlacesTheBlueprintedBuildingWithItsEffect()
+        public void BuildingPlacesTheBlueprintedBuildingWithItsEffect()
         {
             var client = new Client();
             var manager = client.Join();
@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job08_ClickingOwnBungalowBuysAWorkerForFiftyBananas()
+        public void ClickingOwnBungalowBuysAWorkerForFiftyBananas()
         {
             var client = new Client();
             var manager = client.Join();
@@ -194,7 +194,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_MonkeysThrowTheChosenBananasAtADinoUntilItDies()
+        public void MonkeysThrowTheChosenBananasAtADinoUntilItDies()
         {
             var client = new Client();
             var manager = client.Join();
@@ -219,7 +219,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_ADinoChasesAMonkeyInRangeAndItsFireballsHurt()
+        public void ADinoChasesAMonkeyInRangeAndItsFireballsHurt()
         {
             var client = new Client();
             client.Join();
@@ -233,7 +233,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_BananasBreakTheOwnCageAndFreeARealKingThatGathersThirty()
+        public void BananasBreakTheOwnCageAndFreeARealKingThatGathersThirty()
         {
             var client = new Client();
             var manager = client.Join();
@@ -267,7 +267,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_LosingAllMonkeysShowsTheLoseScreenThenDisconnectAndMenu()
+        public void LosingAllMonkeysShowsTheLoseScreenThenDisconnectAndMenu()
         {
             var client = new Client();
             var manager = client.Join();
@@ -288,7 +288,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_HoveringSetsTheMatchingCursorAndLeavingTheDefault()
+        public void HoveringSetsTheMatchingCursorAndLeavingTheDefault()
         {
             var client = new Client();
             var manager = client.Join();
@@ -315,7 +315,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_TargetBillboardsPauseMenuHudTextsAndSceneLoads()
+        public void TargetBillboardsPauseMenuHudTextsAndSceneLoads()
         {
             var client = new Client();
             client.Join();
@@ -356,7 +356,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_ResourceSourcesStoneExplosionStatsAndKingCalls()
+        public void ResourceSourcesStoneExplosionStatsAndKingCalls()
         {
             var client = new Client();
             var manager = client.Join();

@@ -63,7 +63,7 @@ namespace Tests
         static string Status(int slot) => Client.Find<TMPro.TextMeshProUGUI>(t => t.name == "Player" + slot + "Status").text;
 
         [Fact]
-        public void Job02_EveryoneSeesEveryonesSpawns()
+        public void EveryoneSeesEveryonesSpawns()
         {
             var client = new Client();
             var room = Client.NewRoom();
@@ -86,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job03_LobbySlotsStartForEveryoneAndLateJoinerBackToMenu()
+        public void LobbySlotsStartForEveryoneAndLateJoinerBackToMenu()
         {
             var client = new Client();
             var room = Client.NewRoom();
@@ -121,7 +121,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job03_FifthPlayerBackToMenu()
+        public void FifthPlayerBackToMenu()
         {
             var client = new Client();
             var room = Client.NewRoom();
@@ -153,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_BananasHurtEnemyMonkeysAndKillAtZero()
+        public void BananasHurtEnemyMonkeysAndKillAtZero()
         {
             var client = new Client();
             var room = Client.NewRoom();
@@ -182,7 +182,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_LastMonkeyGoneLosesAndLastPlayerWins()
+        public void LastMonkeyGoneLosesAndLastPlayerWins()
         {
             var client = new Client();
             var room = Client.NewRoom();

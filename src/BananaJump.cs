@@ -39,9 +39,9 @@ public class BananaJump : MonoBehaviour
         float target_Distance = Vector3.Distance(banana.transform.position, target);
 
         // Calculate the velocity needed to throw the object to the target at specified angle.
-        float Vz = target_Distance / ((Mathf.Sin(2*firingAngle * Mathf.Deg2Rad) / gravity));
-        float Vx = Mathf.Sqrt(Vz) * Mathf.Cos(firingAngle * Mathf.Deg2Rad);
-        float Vy = Mathf.Sqrt(Vz) * Mathf.Sin(firingAngle * Mathf.Deg2Rad);
+        float velocitySquared = target_Distance / (Mathf.Sin(2*firingAngle * Mathf.Deg2Rad) / gravity);
+        float Vx = Mathf.Sqrt(velocitySquared) * Mathf.Cos(firingAngle * Mathf.Deg2Rad);
+        float Vy = Mathf.Sqrt(velocitySquared) * Mathf.Sin(firingAngle * Mathf.Deg2Rad);
 
         // Calculate flight time.
         float flightDuration = target_Distance / Vx;
